@@ -7,7 +7,7 @@ public partial class RMScript : RandomMap {
 
   bool isTerrainPickerInitalized = false;
 
-  class TerrainData {
+  public class TerrainData {
     public string terrain;
     public int greekBlobSize;
     public string greekBlobMix;
@@ -215,7 +215,6 @@ public partial class RMScript : RandomMap {
 
       // Areas are numbered in order over the players actually given one, not by player number.
       Area area = new Area("Player" + debugTerrainIndex);
-      debugTerrainIndex++;
       area.SetAsPlayersArea(player);
 
       area.SetSize(areaFraction, areaFraction);
@@ -239,7 +238,8 @@ public partial class RMScript : RandomMap {
 
       area.Build();
 
-      SetQuestTargetPlaceAtCenter("Player" + player, true);
+      SetQuestTargetPlaceAtCenter("Player" + debugTerrainIndex, true);
+      debugTerrainIndex++;
     }
   }
 
