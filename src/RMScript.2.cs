@@ -213,7 +213,7 @@ public partial class RMScript : RandomMap
 		string campPrefix = "UtilsCA_CAMPA_";
 		string unitsCount = "true";
 		string objectiveLoc = null;
-		int taskIndex1 = -1, taskIndex2 = -1, loopIndex = -1;
+		int taskIndex1 = -1, taskIndex2 = -1, loopIndex = -1, loopTriggerIndex = -1;
 
 		int armyIndex = nPredefinedArmyID;
 		if (armyIndex == -1)
@@ -261,13 +261,13 @@ public partial class RMScript : RandomMap
 		{
 			if (bForceArmy)
 			{
-				CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_LOOP", false, false, true);
+				loopTriggerIndex = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_LOOP", false, false, true);
 				TriggerCondition_Timer(19f);
 				TriggerEffect_ArmyMove(playerID, armyIndex, strTargetLoc, "true");
 			}
 
 			taskIndex1 = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_MOVE", false, false);
-			TriggerEffect_ArmyMove(playerID, armyIndex, strTargetLoc, "true");
+			TriggerEffect_ArmyMove(playerID, armyIndex, strTargetLoc, "true", loopTriggerIndex);
 		}
 
 		// Create the main tasking
@@ -283,7 +283,7 @@ public partial class RMScript : RandomMap
 		// Max spawned quest units based on strDeployUnit count
 		if (MaintainCount > 0)
 		{
-			TriggerCondition_PlayerUnitCount(playerID, strDeployUnit, "<=", MaintainCount);
+			TriggerCondition_PlayerUnitCount(playerID, strDeployUnit, "<", MaintainCount);
 		}
 
 		// Check requested quest var if we have one
