@@ -27,10 +27,10 @@ public partial class RMScript : RandomMap
 	private int m_CurrentCTTriggerIndex = 1001;
 
 	// Variables for target locations and the external objects placement token
-	public Dictionary<string, RMScript.TerrainData> terrainList =
-		new Dictionary<string, RMScript.TerrainData>();
-	public Dictionary<RMScript.TerrainPickerRegionType, RMScript.AnimalCollective> animalList =
-		new Dictionary<RMScript.TerrainPickerRegionType, RMScript.AnimalCollective>();
+	public Dictionary<string, TerrainData> terrainList =
+		new Dictionary<string, TerrainData>();
+	public Dictionary<TerrainPickerRegionType, AnimalCollective> animalList =
+		new Dictionary<TerrainPickerRegionType, AnimalCollective>();
 
 	Class playerGroupingClass = new Class("player Grouping");
 
@@ -72,18 +72,18 @@ public partial class RMScript : RandomMap
 
 		RandomMap.SetSkipBeautify( false );
 
-		Class cGGClass = new Class("questTargets");
-		Constraint IGDC = new ClassDistanceConstraint("quest target constraint", cGGClass, 30.0f);
+		Class cQuestTargetClass = new Class("questTargets");
+		Constraint questTargetConstraint = new ClassDistanceConstraint("quest target constraint", cQuestTargetClass, 30.0f);
 
-		// spawn gg
-		ExternalObjectSet ext = PlaceExternalObjects(cGGClass, 0);
+		// spawn quest targets
+		ExternalObjectSet ext = PlaceExternalObjects(cQuestTargetClass, 0);
 
 
 		UtilsGT_Init();
 
 		FinishMapVisuals();
 
-		PostInitSetup(cGGClass, ext);
+		PostInitSetup(cQuestTargetClass, ext);
 
 		RandomMap.SetStatusText( "Done.", 1.0f );
 	}
@@ -172,14 +172,14 @@ public partial class RMScript : RandomMap
 		}
 	}
 
-	private void PostInitSetup(Class cSpawnerClass, RMScript.ExternalObjectSet objSet)
+	private void PostInitSetup(Class cQuestTargetClass, ExternalObjectSet objSet)
 	{
-		RMScript.TechLevelSet techLevels = default(RMScript.TechLevelSet);
+		TechLevelSet techLevels = default(TechLevelSet);
 		techLevels.WAL_TechLevel = 1;
 		UtilsCH_UpgradeTech(m_EnemyPlayerID, techLevels, 0f);
 
 		Class cliffClass = new Class("cliff");
-		GenerateNuggetsAwayFromPlayer("Small", cSpawnerClass, cSpawnerClass, cliffClass, false);
+		GenerateNuggetsAwayFromPlayer("Small", cQuestTargetClass, cQuestTargetClass, cliffClass, false);
 	}
 
 	//////////////////////
