@@ -213,7 +213,7 @@ public partial class RMScript : RandomMap
 		string campPrefix = "UtilsCA_CAMPA_";
 		string unitsCount = "true";
 		string objectiveLoc = null;
-		int taskIndex1 = -1, taskIndex2 = -1, loopIndex = -1, loopTriggerIndex = -1;
+		int moveTriggerIndex = -1, spawnTriggerIndex = -1, spawnArmyIndex = -1, loopTriggerIndex = -1;
 
 		int armyIndex = nPredefinedArmyID;
 		if (armyIndex == -1)
@@ -247,8 +247,8 @@ public partial class RMScript : RandomMap
 		objectiveLoc = RandomMap.GetTriggerLocationString(posX, posZ);
 
 		// Create new army that contains spawner
-		loopIndex = RandomMap.CreateArmy(playerID, campPrefix + m_CurrentCampIndex + "_ARMY_SPAWN");
-		RandomMap.AddUnitsToArmy(playerID, loopIndex, spawner.mID);
+		spawnArmyIndex = RandomMap.CreateArmy(playerID, campPrefix + m_CurrentCampIndex + "_ARMY_SPAWN");
+		RandomMap.AddUnitsToArmy(playerID, spawnArmyIndex, spawner.mID);
 
 		// Place a grouping at the found location if requested by the call
 		if (!String.IsNullOrEmpty(strCampGrouping))
@@ -266,18 +266,18 @@ public partial class RMScript : RandomMap
 				TriggerEffect_ArmyMove(playerID, armyIndex, strTargetLoc, "true");
 			}
 
-			taskIndex1 = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_MOVE", false, false);
+			moveTriggerIndex = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_MOVE", false, false);
 			TriggerEffect_ArmyMove(playerID, armyIndex, strTargetLoc, "true", loopTriggerIndex);
 		}
 
 		// Create the main tasking
-		taskIndex2 = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_SPAWN", true, false, true);
+		spawnTriggerIndex = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_SPAWN", true, false, true);
 		TriggerCondition_Timer(nSpawnInterval);
 
 		// Only spawn if there isn't already an army within 10 meters
-		if (loopIndex > -1)
+		if (spawnArmyIndex > -1)
 		{
-			TriggerCondition_ArmyDistanceToPoint(playerID, loopIndex, objectiveLoc, "<", 10f);
+			TriggerCondition_ArmyDistanceToPoint(playerID, spawnArmyIndex, objectiveLoc, "<", 10f);
 		}
 
 		// Max spawned quest units based on strDeployUnit count
@@ -300,9 +300,9 @@ public partial class RMScript : RandomMap
 		TriggerEffect_ArmyDeploy(playerID, armyIndex, strDeployUnit, objectiveLoc, 1, unitsCount);
 
 		// Activate the move trigger if it exists
-		if (taskIndex1 > -1)
+		if (moveTriggerIndex > -1)
 		{
-			TriggerEffect_FireEvent(taskIndex1);
+			TriggerEffect_FireEvent(moveTriggerIndex);
 		}
 
 		// If we want to delay, create the start trigger and set it active
@@ -311,11 +311,11 @@ public partial class RMScript : RandomMap
 			RandomMap.SetTriggerActive(false);
 			CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_START", true, false);
 			TriggerCondition_Timer(nStartDelay);
-			TriggerEffect_FireEvent(taskIndex2);
+			TriggerEffect_FireEvent(spawnTriggerIndex);
 		}
 
 		m_CurrentCampIndex++;
-		return taskIndex2;
+		return spawnTriggerIndex;
 	}
 
 
@@ -346,7 +346,7 @@ public partial class RMScript : RandomMap
 		string campPrefix = "UtilsCA_CAMPL_";
 		string unitsCount = "true";
 		string objectiveLoc = null;
-		int taskIndex1 = -1, taskIndex2 = -1, taskIndex3 = -1, army2Index = -1;
+		int loopTriggerIndex = -1, moveTriggerIndex = -1, spawnTriggerIndex = -1, spawnArmyIndex = -1;
 
 		int armyIndex = nPredefinedArmyID;
 		if (armyIndex == -1)
@@ -379,8 +379,8 @@ public partial class RMScript : RandomMap
 			objectiveLoc = RandomMap.GetTriggerLocationString(posX, posZ);
 
 			// Create new army that contains spawner
-			army2Index = RandomMap.CreateArmy(playerID, campPrefix + m_CurrentCampIndex + "_ARMY_SPAWN");
-			RandomMap.AddUnitsToArmy(playerID, army2Index, spawner.mID);
+			spawnArmyIndex = RandomMap.CreateArmy(playerID, campPrefix + m_CurrentCampIndex + "_ARMY_SPAWN");
+			RandomMap.AddUnitsToArmy(playerID, spawnArmyIndex, spawner.mID);
 		}
 		// Otherwise just use existing location
 		else
@@ -402,18 +402,18 @@ public partial class RMScript : RandomMap
 		{
 			if (bForceArmy)
 			{
-				taskIndex1 = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_LOOP", false, false, true);
+				loopTriggerIndex = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_LOOP", false, false, true);
 				TriggerCondition_Timer(nLoopDelay);
 				TriggerEffect_ArmyMove(playerID, armyIndex, strTargetLoc, "true");
 			}
 
-			taskIndex2 = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_MOVE", false, false);
-			TriggerEffect_ArmyMove(playerID, armyIndex, strTargetLoc, "true", taskIndex1);
+			moveTriggerIndex = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_MOVE", false, false);
+			TriggerEffect_ArmyMove(playerID, armyIndex, strTargetLoc, "true", loopTriggerIndex);
 		}
 
 
 		// Create the main tasking
-		taskIndex3 = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_SPAWN", true, false, true);
+		spawnTriggerIndex = CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_SPAWN", true, false, true);
 		if (nSpawnInterval <= 5f)
 		{
 			RandomMap.SetTriggerPriority(4);
@@ -421,9 +421,9 @@ public partial class RMScript : RandomMap
 		TriggerCondition_Timer(nSpawnInterval);
 
 		// Only spawn if there isn't already an army within 10 meters
-		if (army2Index > -1)
+		if (spawnArmyIndex > -1)
 		{
-			TriggerCondition_ArmyDistanceToPoint(playerID, army2Index, objectiveLoc, "<", 10f);
+			TriggerCondition_ArmyDistanceToPoint(playerID, spawnArmyIndex, objectiveLoc, "<", 10f);
 		}
 
 		// Max spawned quest units based on strDeployUnit count
@@ -446,9 +446,9 @@ public partial class RMScript : RandomMap
 		TriggerEffect_ArmyDeploy(playerID, armyIndex, strDeployUnit, objectiveLoc, 1, unitsCount);
 
 		// Activate the move trigger if it exists
-		if (taskIndex2 > -1)
+		if (moveTriggerIndex > -1)
 		{
-			TriggerEffect_FireEvent(taskIndex2);
+			TriggerEffect_FireEvent(moveTriggerIndex);
 		}
 
 		// If we want to delay, create the start trigger and set it active
@@ -457,10 +457,10 @@ public partial class RMScript : RandomMap
 			RandomMap.SetTriggerActive(false);
 			CreateTrigger(campPrefix + m_CurrentCampIndex + "_TRIGGER_START", true, false);
 			TriggerCondition_Timer(nStartDelay);
-			TriggerEffect_FireEvent(taskIndex3);
+			TriggerEffect_FireEvent(spawnTriggerIndex);
 		}
 
 		m_CurrentCampIndex++;
-		return taskIndex3;
+		return spawnTriggerIndex;
 	}
 }
