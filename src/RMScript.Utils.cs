@@ -207,10 +207,10 @@ public partial class RMScript : RandomMap
 
 	private void GetTerrain(string name)
 	{
-		if (!isTerrainPickerInitalized)
+		if (!isTerrainPickerInitialized)
 		{
 			terrainList.Add("Greek Coast", new TerrainData { terrain = "greek_coast_base", greekBlobMix = "greek_coast_forest" });
-			isTerrainPickerInitalized = true;
+			isTerrainPickerInitialized = true;
 		}
 
 		selectedData = terrainList[name];

@@ -5,7 +5,7 @@ using ScenarioHelper;
 public partial class RMScript : RandomMap {
   bool isMapSkirmish = false;
 
-  bool isTerrainPickerInitalized = false;
+  bool isTerrainPickerInitialized = false;
 
   public class TerrainData {
     public string terrain;
@@ -100,11 +100,6 @@ public partial class RMScript : RandomMap {
         continue;
       }
 
-      int areaTeam = team;
-      if (areaTeam < 0) {
-        continue;
-      }
-
       string data = ExternObjGetData(objIndex);
       if (data == "") {
         continue;
@@ -152,9 +147,9 @@ public partial class RMScript : RandomMap {
             }
 
             if (placeAtCenter == true) {
-              protoDef.PlaceAtAreaLoc(areaTeam, area, count);
+              protoDef.PlaceAtAreaLoc(team, area, count);
             } else {
-              protoDef.PlaceInArea(areaTeam, area, count);
+              protoDef.PlaceInArea(team, area, count);
             }
           }
         }
@@ -184,9 +179,9 @@ public partial class RMScript : RandomMap {
           }
 
           if (placeAtCenter == true) {
-            group.PlaceAtAreaLoc(areaTeam, area, count);
+            group.PlaceAtAreaLoc(team, area, count);
           } else {
-            group.PlaceInArea(areaTeam, area, count);
+            group.PlaceInArea(team, area, count);
           }
         }
       }
@@ -197,7 +192,7 @@ public partial class RMScript : RandomMap {
   #endregion
 
   void CreatePlayerAreas(Class playerAreaClass, int tiles, bool debug, bool ignoreAI) {
-    int debugTerrainIndex = 1;
+    int areaNumber = 1;
 
     // Converted once, so every player area has the same size.
     float areaFraction = AreaTilesToFraction(tiles);
@@ -214,7 +209,7 @@ public partial class RMScript : RandomMap {
       }
 
       // Areas are numbered in order over the players actually given one, not by player number.
-      Area area = new Area("Player" + debugTerrainIndex);
+      Area area = new Area("Player" + areaNumber);
       area.SetAsPlayersArea(player);
 
       area.SetSize(areaFraction, areaFraction);
@@ -238,8 +233,8 @@ public partial class RMScript : RandomMap {
 
       area.Build();
 
-      SetQuestTargetPlaceAtCenter("Player" + debugTerrainIndex, true);
-      debugTerrainIndex++;
+      SetQuestTargetPlaceAtCenter("Player" + areaNumber, true);
+      areaNumber++;
     }
   }
 
